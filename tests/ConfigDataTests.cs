@@ -4,8 +4,6 @@ using System.IO;
 using Microsoft.Win32;
 using Xunit;
 
-using CalreLor.CTMControlPanel;
-
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CalreLor.CTMControlPanel.Tests

@@ -30,13 +30,14 @@ namespace CalreLor.CTMControlPanel
 		public static void WriteSetting(string key, string value)
 		{
 			Configuration config = OpenConfig();
-			if(config.AppSettings.Settings[key] == null)
+			KeyValueConfigurationElement setting = config.AppSettings.Settings[key];
+			if(setting == null)
 			{
 				config.AppSettings.Settings.Add(key, value);
 			}
 			else
 			{
-				config.AppSettings.Settings[key].Value = value;
+				setting.Value = value;
 			}
 			config.Save(ConfigurationSaveMode.Modified);
 		}
