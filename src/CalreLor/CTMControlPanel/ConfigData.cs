@@ -329,9 +329,11 @@ namespace CalreLor.CTMControlPanel
 				{
 					// CreateSubKey opens the key, or creates it if missing, under HKLM, which
 					// needs write rights; failures read as "".
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("Software\\CalreLor\\CTMService");
-					// The default is the integer 0, so a missing value reads as "0", not "".
-					return Convert.ToString(rKey.GetValue("DatabasePath", 0));
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("Software\\CalreLor\\CTMService"))
+					{
+						// The default is the integer 0, so a missing value reads as "0", not "".
+						return Convert.ToString(rKey.GetValue("DatabasePath", 0));
+					}
 				}
 				catch
 				{
@@ -342,8 +344,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("Software\\CalreLor\\CTMService");
-					rKey.SetValue("DatabasePath", value);
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("Software\\CalreLor\\CTMService"))
+					{
+						rKey.SetValue("DatabasePath", value);
+					}
 				}
 				catch
 				{
@@ -358,9 +362,11 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options\\");
-					// A missing value reads as 0, which converts to false.
-					return Convert.ToBoolean(rKey.GetValue("RunAsService", 0));
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options\\"))
+					{
+						// A missing value reads as 0, which converts to false.
+						return Convert.ToBoolean(rKey.GetValue("RunAsService", 0));
+					}
 				}
 				catch
 				{
@@ -375,8 +381,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					return Convert.ToString(rKey.GetValue("ExePath", ""));
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						return Convert.ToString(rKey.GetValue("ExePath", ""));
+					}
 				}
 				catch
 				{
@@ -387,8 +395,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					rKey.SetValue("ExePath", value);
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						rKey.SetValue("ExePath", value);
+					}
 				}
 				catch
 				{
@@ -402,8 +412,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					return Convert.ToString(rKey.GetValue("ErrorLogDirectory", ""));
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						return Convert.ToString(rKey.GetValue("ErrorLogDirectory", ""));
+					}
 				}
 				catch
 				{
@@ -414,8 +426,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					rKey.SetValue("ErrorLogDirectory", value);
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						rKey.SetValue("ErrorLogDirectory", value);
+					}
 				}
 				catch
 				{
@@ -429,8 +443,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					return Convert.ToString(rKey.GetValue("CurrentLogFile", ""));
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						return Convert.ToString(rKey.GetValue("CurrentLogFile", ""));
+					}
 				}
 				catch
 				{
@@ -441,8 +457,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					rKey.SetValue("CurrentLogFile", value);
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						rKey.SetValue("CurrentLogFile", value);
+					}
 				}
 				catch
 				{
@@ -456,8 +474,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					return Convert.ToString(rKey.GetValue("StartupLogDirectory", ""));
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						return Convert.ToString(rKey.GetValue("StartupLogDirectory", ""));
+					}
 				}
 				catch
 				{
@@ -468,8 +488,10 @@ namespace CalreLor.CTMControlPanel
 			{
 				try
 				{
-					RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options");
-					rKey.SetValue("StartupLogDirectory", value);
+					using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey("SOFTWARE\\CalreLor\\CTMService\\Options"))
+					{
+						rKey.SetValue("StartupLogDirectory", value);
+					}
 				}
 				catch
 				{
