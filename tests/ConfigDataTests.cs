@@ -31,10 +31,12 @@ namespace CalreLor.CTMControlPanel.Tests
 				+ Setting("ExecutablePath", folder) + appSettings
 				+ "</appSettings></configuration>";
 			File.WriteAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, xml);
-			RegistryKey rKey = Registry.LocalMachine.CreateSubKey(OptionsKey);
-			rKey.SetValue("ExePath", exePath);
-			rKey.SetValue("ErrorLogDirectory", "");
-			rKey.SetValue("StartupLogDirectory", startupLog);
+			using(RegistryKey rKey = Registry.LocalMachine.CreateSubKey(OptionsKey))
+			{
+				rKey.SetValue("ExePath", exePath);
+				rKey.SetValue("ErrorLogDirectory", "");
+				rKey.SetValue("StartupLogDirectory", startupLog);
+			}
 			return new ConfigData();
 		}
 
