@@ -214,8 +214,7 @@ namespace CalreLor.CTMControlPanel
 					// "C:\Apps" becomes "C:\Apps\".
 					if(ExecutablePath.Length > 0)
 					{
-						char znd = ExecutablePath[(ExecutablePath.Length - 1)];
-						if(!znd.Equals('\\'))
+						if(!ExecutablePath[ExecutablePath.Length - 1].Equals('\\'))
 						{
 							ExecutablePath += "\\";
 						}
@@ -227,7 +226,7 @@ namespace CalreLor.CTMControlPanel
 			{
 				if(ExecutablePath.Length > 0)
 				{
-					if(!ExecutablePath[(ExecutablePath.Length - 1)].Equals('\\'))
+					if(!ExecutablePath[ExecutablePath.Length - 1].Equals('\\'))
 					{
 						ExecutablePath += "\\";
 						ConfigFileManager.WriteSetting("ExecutablePath", ExecutablePath);
