@@ -204,12 +204,12 @@ namespace CalreLor.CTMControlPanel
 			// pointing at a folder that does not exist.
 			if(!Directory.Exists(ExecutablePath))
 			{
-				FolderBrowserDialog fileDlg = new FolderBrowserDialog();
-				fileDlg.Description = "Please select the folder where the CTM executables exist!";
-				fileDlg.SelectedPath = "C:\\Program Files\\CalreLor\\cTagMaster";
-				if(fileDlg.ShowDialog() == DialogResult.OK)
+				FolderBrowserDialog folderDlg = new FolderBrowserDialog();
+				folderDlg.Description = "Please select the folder where the CTM executables exist!";
+				folderDlg.SelectedPath = "C:\\Program Files\\CalreLor\\cTagMaster";
+				if(folderDlg.ShowDialog() == DialogResult.OK)
 				{
-					ExecutablePath = fileDlg.SelectedPath;
+					ExecutablePath = folderDlg.SelectedPath;
 					// A trailing backslash is kept so callers can append file names directly, e.g.
 					// "C:\Apps" becomes "C:\Apps\".
 					if(ExecutablePath.Length > 0)
@@ -244,19 +244,19 @@ namespace CalreLor.CTMControlPanel
 			// get log file path
 			try
 			{
-				string sl;
+				string startupLog;
 				DestinationPath = LogFilePath;
 				DestinationPath = DestinationPath.Trim();
-				sl = StartupLogDirectory;
-				sl = sl.Trim();
+				startupLog = StartupLogDirectory;
+				startupLog = startupLog.Trim();
 				// StartupLogDirectory is only used when no log folder is set in the registry, and
 				// is then saved as the permanent one.
 				if(DestinationPath == "")
 				{
-					if(sl.Length > 0)
+					if(startupLog.Length > 0)
 					{
-						LogFilePath = sl;
-						DestinationPath = sl;
+						LogFilePath = startupLog;
+						DestinationPath = startupLog;
 					}
 					if(!Directory.Exists(DestinationPath))
 					{
@@ -272,7 +272,7 @@ namespace CalreLor.CTMControlPanel
 				}
 				// The startup value is consumed once and cleared whenever it was set, even if a
 				// log folder already existed.
-				if(sl.Length > 0)
+				if(startupLog.Length > 0)
 				{
 					StartupLogDirectory = "";
 				}
