@@ -99,8 +99,6 @@ namespace CalreLor.CTMControlPanel
 			}
 
 			// get executable files
-			i = 0;
-			j = 0;
 			for(i = 0; i < MaxExecutables; i++)
 			{
 				try
